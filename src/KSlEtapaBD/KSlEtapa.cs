@@ -23,7 +23,7 @@ namespace KSlEtapaBD
     [Guid("DFEEEDF7-6EF9-4BE1-A676-205EB9BC0588")]
     public interface IKSlEtapa
     {
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string host, string port);
         int ProgramLogin(Object p_data_in, out Object p_data_out, out  string p_txtError);
         int Generic(Object pDataIN, out Object pDataOUT);
         DateTime BuscarFechaServidor();
@@ -45,8 +45,8 @@ namespace KSlEtapaBD
 
         private object g_data_in, g_data_out;
         private string g_Txterror;
-        private string g_valueA;
-        private string g_valueB;
+        private string g_host;
+        private string g_port;
 
         public KSlEtapa()
         {
@@ -56,16 +56,16 @@ namespace KSlEtapaBD
         private void InicializaServer()
         {
 
-            this.Set_Appserver(g_valueA, g_valueB);
+            this.Set_Appserver(g_host, g_port);
             if (this.ProgramLogin(this.g_data_in, out this.g_data_out, out this.g_Txterror) == 1)
                 throw new System.Runtime.InteropServices.COMException(g_Txterror);
         }
 
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string host, string port)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
-            this.com = new ServiceWrapper<IKSlEtapaWCF>(valueA, valueB).Channel;
+            g_host = host;
+            g_port = port;
+            this.com = new ServiceWrapper<IKSlEtapaWCF>(host, port).Channel;
         }
 
         private void OnChannelFaulted(object sender, EventArgs e)

@@ -6,9 +6,9 @@ namespace KactusDiscovery
     {
         public T Channel { get; private set; }
 
-        public ServiceWrapper(string valueA, string valueB)
+        public ServiceWrapper(string host, string port)
         {
-            string address = "net.tcp://" + valueA + ":" + valueB + "/" + typeof(T).Name.Substring(1);
+            string address = "net.tcp://" + host + ":" + port + "/" + typeof(T).Name.Substring(1);
             ChannelFactory<T> factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None), address);
             KnownTypesBehavior.Apply(factory.Endpoint.Contract);
             this.Channel = factory.CreateChannel();
