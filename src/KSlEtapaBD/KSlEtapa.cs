@@ -451,8 +451,7 @@ namespace KSlEtapaBD
             try
             {
                 object[] arrData = (object[])pDataIN;
-                Int32 result = this.com.GenerarRMT(arrData);
-                return result;
+                return this.com.GenerarRMT(arrData);
             }
             catch (FaultException fault)
             {
